@@ -54,6 +54,7 @@ public class Connect : MonoBehaviourPunCallbacks
     public void Entrenamiento()
     {
         // Training loads the same scene directly, without joining a room.
+        SinglePlayerController.isOffline = true;
         SceneManager.LoadScene(1);
     }
 
