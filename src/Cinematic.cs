@@ -44,6 +44,7 @@ public class Cinematic : MonoBehaviour
     {
         multiplayerController.Spawn();
         texto.text = "";
+        botonSaltar.SetActive(false);
         this.gameObject.SetActive(false);
     }
 

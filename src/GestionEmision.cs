@@ -218,7 +218,7 @@ public class GestionEmision : MonoBehaviour
             termometro.value = _temp;
 
             // Rounds to one decimal, e.g. 37.46 shows as 37.5º.
-            float tempPint = Mathf.Round(_temp * 10) * 0.1f;
+            float tempPint = Mathf.Round(_temp * 10) / 10;
 
             temperatura.text = tempPint + "º";
         }
