@@ -9,57 +9,52 @@ using Photon.Pun;
 using Object = UnityEngine.Object;
 
 var shown = new Dictionary<TMP_Text, string>();
-Application.quitting += () => Console.WriteLine("> Application.Quit: the player ends");
+Application.quitting += () => Say("Application.Quit: the player ends");
 Scenes.Install();
 SceneManager.LoadScene(0);
 Run(0.1f);
-var connect = Object.FindObjectOfType<Connect>();
-
+var connect = Find<Connect>();
 if (args.Length == 0)
 {
     Say("Entrenamiento");
     connect.Entrenamiento();
     Run(18.1f);
-    var bottle = Object.FindObjectOfType<MultiplayerController>().localPlayer;
-    Say($"Spawn: {bottle.name} at {bottle.transform.position}");
+    var bottle = Find<MultiplayerController>().localPlayer;
     var body = bottle.GetComponentInChildren<GestionEmision>();
-    var sand = GameObject.Find("Arena").GetComponent<Collider>();
-    Say("The bottle stays on the sand");
-    Until(() => !body.GetComponent<MeshRenderer>().enabled, 20, () => body.gameObject.SendMessage("OnTriggerStay", sand));
-    Say($"The bottle explodes: {GameObject.Find("DustExplosion1(Clone)")?.name} appears");
-    Until(() => body.GetComponent<MeshRenderer>().enabled, 3);
-    Say($"The bottle respawns at {bottle.transform.position}; explosion gone: {GameObject.Find("DustExplosion1(Clone)") == null}");
+    Say($"Spawn: {bottle.name}; it stays on the sand");
+    Until(() => !body.Controlador.enabled, 20, () => body.gameObject.SendMessage("OnTriggerStay", GameObject.Find("Arena").GetComponent<Collider>()));
+    Say($"It explodes: {GameObject.Find("DustExplosion1(Clone)")?.name}");
+    Until(() => body.Controlador.enabled, 3);
+    Say($"It respawns at {bottle.transform.position}");
     Engine.keys.Add(KeyCode.Escape);
     Run(0.02f);
-    Say("Pause menu open: paused = " + GameObject.Find("Pausa").GetComponent<Animator>().GetBool("paused"));
-    Object.FindObjectOfType<PauseMenu>().Exit();
+    Say("Escape: paused = " + Find<PauseMenu>().pauseMenu.GetBool("paused"));
+    Find<PauseMenu>().Exit();
 }
 else
 {
     connect.nickname.text = args[0];
     connect.ConnectMultiplayer();
     Say($"ConnectMultiplayer as {args[0]}: loading screen shown = {connect.loadingScreen.activeSelf}");
-    Until(() => Object.FindObjectOfType<Cinematic>() != null, 1);
-    Say($"In room '{PhotonNetwork.CurrentRoom.Name}' with {PhotonNetwork.PlayerList.Length} player(s), race scene loaded");
     Run(1);
-    Say("Skip the intro");
-    Object.FindObjectOfType<Cinematic>().Skip();
-    var controller = Object.FindObjectOfType<MultiplayerController>();
+    Say($"In room {PhotonNetwork.CurrentRoom.Name}; skip the intro");
+    Find<Cinematic>().Skip();
     Run(0.1f);
-    Say($"Spawn: {controller.localPlayer.name} owned by {controller.localPlayer.GetComponent<PhotonView>().Owner.NickName}");
-    controller.Empezar();
-    Say("Empezar: walker enabled = " + controller.localPlayer.GetComponent<CMF.AdvancedWalkerController>().enabled);
+    var bottle = Find<MultiplayerController>().localPlayer;
+    Say($"Spawn: {bottle.name} of {bottle.GetComponent<PhotonView>().Owner.NickName}; Empezar");
+    Find<MultiplayerController>().Empezar();
     Run(2);
-    Say("The bottle enters the fridge");
-    GameObject.Find("Nevera").SendMessage("OnTriggerEnter", controller.localPlayer.GetComponent<Collider>());
+    Say("It enters the fridge");
+    GameObject.Find("Nevera").SendMessage("OnTriggerEnter", bottle.GetComponent<Collider>());
     Run(0.1f);
     Say("ToMenu");
-    controller.localPlayer.GetComponent<JugadorOnline>().ToMenu();
-    Say($"Left the room: connected = {PhotonNetwork.IsConnected}");
+    bottle.GetComponent<JugadorOnline>().ToMenu();
 }
 Run(0.1f);
-Say($"Menu loaded: {Object.FindObjectOfType<Connect>() != null}");
-Object.FindObjectOfType<OpcionesUnity>().Salir();
+Say($"Menu: {Find<Connect>() != null}");
+Find<OpcionesUnity>().Salir();
+
+T Find<T>() => Object.FindObjectOfType<T>();
 
 void Say(string line) => Console.WriteLine("> " + line);
 

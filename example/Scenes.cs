@@ -17,7 +17,7 @@ public static class Scenes
         Engine.scenes.Clear();
         Engine.scenes.Add(Menu);
         Engine.scenes.Add(Race);
-        Resources.Add("transp1", new Material { name = "transp1" });
+        Resources.Add("transp1", new Material());
         Resources.Add("DustExplosion1", New<PhotonView>("DustExplosion1").gameObject);
         Resources.Add("PlayerBotella1", Bottle());
         var ball = New<Rigidbody>("Pelota").gameObject;
@@ -77,7 +77,7 @@ public static class Scenes
         New<Collider>("Arena").gameObject.layer = Sand;
         var music = New<MusicController>("Musica");
         music.gameObject.AddComponent<AudioSource>();
-        music.music = new[] { new AudioClip { name = "Intro", length = 30 }, new AudioClip { name = "Carrera", length = 60 } };
+        music.music = new[] { new AudioClip { length = 30 }, new AudioClip { length = 60 } };
         Bottle();
     }
 
@@ -97,14 +97,10 @@ public static class Scenes
         body.gameObject.AddComponent<MeshRenderer>();
         body.Quema = new LayerMask { value = 1 << Sand };
         body.Enfria = new LayerMask { value = 1 << Water };
-        body.Inicio = new Color(0, 0, 0);
         body.Fin = new Color(1, 0.3f, 0);
         body.TempOK = 20;
-        body.TempKO1 = 35;
         body.TempKO2 = 40;
         body.VelocidadSumarTemperatura = 5;
-        body.VelocidadSumarColor = 1;
-        body.VelocidadRestarColor = 1;
         body.PV = view;
         body.Controlador = walker;
         body.Explosion = (GameObject)Resources.Load("DustExplosion1");

@@ -12,10 +12,7 @@ using Photon.Realtime;
 
 namespace Photon.Realtime
 {
-    public class Player
-    {
-        public string NickName;
-    }
+    public class Player { public string NickName; }
 
     public class Room
     {
@@ -25,15 +22,9 @@ namespace Photon.Realtime
         internal int level = -1;
     }
 
-    public class RoomOptions
-    {
-        public byte MaxPlayers;
-    }
+    public class RoomOptions { public byte MaxPlayers; }
 
-    public class TypedLobby
-    {
-        public static readonly TypedLobby Default = new();
-    }
+    public class TypedLobby { public static readonly TypedLobby Default = new(); }
 
     public enum DebugLevel { Off, Error, Warning, Info, All }
     public enum ConnectionProtocol { Udp, Tcp }
@@ -64,10 +55,7 @@ namespace Photon.Pun
 
     public enum RpcTarget { All }
 
-    public class ServerSettings
-    {
-        public AppSettings AppSettings = new();
-    }
+    public class ServerSettings { public AppSettings AppSettings = new(); }
 
     public class MonoBehaviourPunCallbacks : MonoBehaviour
     {
@@ -81,13 +69,11 @@ namespace Photon.Pun
     {
         internal Player owner;
 
-        /// <summary>A room object's owner is the master client.</summary>
         public Player Owner => owner ?? PhotonNetwork.MasterClient;
         public bool IsMine => !PhotonNetwork.IsConnected || Owner == PhotonNetwork.LocalPlayer;
 
         public void RequestOwnership() => owner = PhotonNetwork.LocalPlayer;
 
-        /// <summary>Runs the [PunRPC] method on this object's scripts; the room has no other client to reach.</summary>
         public void RPC(string methodName, RpcTarget target, params object[] parameters)
         {
             foreach (var b in gameObject.components.OfType<MonoBehaviour>())
@@ -179,21 +165,18 @@ namespace Photon.Pun
             IsConnected = false;
         }
 
-        /// <summary>The host lets another player enter the room.</summary>
         public static void Enter(Player player)
         {
             room.players.Add(player);
             Send(c => c.OnPlayerEnteredRoom(player));
         }
 
-        /// <summary>The host lets another player leave the room.</summary>
         public static void Leave(Player player)
         {
             room.players.Remove(player);
             Send(c => c.OnPlayerLeftRoom(player));
         }
 
-        /// <summary>A fresh server and client, for a new run.</summary>
         public static void Reset()
         {
             room = null;

@@ -222,7 +222,6 @@ namespace UnityEngine
         public Vector3 localPosition;
         public Quaternion rotation = Quaternion.identity;
 
-        /// <summary>Setting it keeps the world position, as in the editor.</summary>
         public Transform parent
         {
             get => parentTransform;
@@ -317,10 +316,7 @@ namespace UnityEngine
         public static int Range(int minInclusive, int maxExclusive) => random.Next(minInclusive, maxExclusive);
     }
 
-    public static class Time
-    {
-        public static float deltaTime, time;
-    }
+    public static class Time { public static float deltaTime, time; }
 
     public static class Debug
     {
@@ -336,10 +332,7 @@ namespace UnityEngine
 
     public enum KeyCode { Escape = 27 }
 
-    public static class Input
-    {
-        public static bool GetKeyDown(KeyCode key) => Engine.keys.Contains(key);
-    }
+    public static class Input { public static bool GetKeyDown(KeyCode key) => Engine.keys.Contains(key); }
 
     public static class Application
     {
@@ -364,15 +357,9 @@ namespace UnityEngine
 
     public class HideInInspector : Attribute { }
     public class ExecuteInEditMode : Attribute { }
-    public class ColorUsageAttribute : Attribute
-    {
-        public ColorUsageAttribute(bool showAlpha, bool hdr) { }
-    }
+    public class ColorUsageAttribute : Attribute { public ColorUsageAttribute(bool showAlpha, bool hdr) { } }
 
-    public struct LayerMask
-    {
-        public int value;
-    }
+    public struct LayerMask { public int value; }
 
     public class Material : Object
     {
@@ -382,10 +369,7 @@ namespace UnityEngine
         internal override Object Copy() => new Material { name = name, colors = new(colors) };
     }
 
-    public class MeshRenderer : Behaviour
-    {
-        public Material material;
-    }
+    public class MeshRenderer : Behaviour { public Material material; }
 
     public enum ForceMode { Impulse }
 
@@ -399,10 +383,7 @@ namespace UnityEngine
 
     public class Collider : Component { }
 
-    public struct ContactPoint
-    {
-        public Vector3 point;
-    }
+    public struct ContactPoint { public Vector3 point; }
 
     public class Collision
     {
@@ -416,10 +397,7 @@ namespace UnityEngine
         }
     }
 
-    public class AudioClip : Object
-    {
-        public float length;
-    }
+    public class AudioClip : Object { public float length; }
 
     public class AudioSource : Behaviour
     {
@@ -442,10 +420,7 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-    public class Text : Behaviour
-    {
-        public string text;
-    }
+    public class Text : Behaviour { public string text; }
 
     public class Slider : Behaviour
     {
@@ -457,10 +432,7 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.EventSystems
 {
-    public interface IPointerClickHandler
-    {
-        void OnPointerClick(PointerEventData eventData);
-    }
+    public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
 
     public class PointerEventData { }
 }
@@ -469,7 +441,6 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        /// <summary>The scene changes at the next frame.</summary>
         public static void LoadScene(int sceneBuildIndex) => Engine.load = sceneBuildIndex;
     }
 }

@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Starts each test from a fresh scene built by example's Scenes and plays as the player does.</summary>
+// Each test starts from a fresh scene built by example's Scenes and plays as the player does.
 static class Play
 {
     public static void Load(int scene)
@@ -21,17 +21,16 @@ static class Play
         Engine.Frame();
     }
 
-    /// <summary>From the menu: the nickname typed, ConnectMultiplayer, then in the room with the race loaded.</summary>
+    // The nickname typed, ConnectMultiplayer: in the room with the race loaded.
     public static void Online(string nickname)
     {
         Load(0);
-        var connect = Find<Connect>();
-        connect.nickname.text = nickname;
-        connect.ConnectMultiplayer();
+        Find<Connect>().nickname.text = nickname;
+        Find<Connect>().ConnectMultiplayer();
         Run(0.1f);
     }
 
-    /// <summary>Online with the intro skipped: the player's own bottle.</summary>
+    // Online with the intro skipped: the player's bottle.
     public static GameObject Racer(string nickname)
     {
         Online(nickname);
@@ -40,7 +39,7 @@ static class Play
         return Find<MultiplayerController>().localPlayer;
     }
 
-    /// <summary>Ana joins, by the menu, the room that another player holds.</summary>
+    // Ana joins, from the menu, the room that another player holds.
     public static void JoinAfter(Player first)
     {
         Online("Ana");
@@ -52,7 +51,7 @@ static class Play
         Run(0.1f);
     }
 
-    /// <summary>What another player's client instantiates into the room.</summary>
+    // What another player's client instantiates into the room.
     public static GameObject Of(Player player, string prefab)
     {
         var me = PhotonNetwork.LocalPlayer;
@@ -72,6 +71,8 @@ static class Play
     }
 
     public static T Find<T>() => Object.FindObjectOfType<T>();
+
+    public static T Get<T>(string path) => GameObject.Find(path).GetComponent<T>();
 
     public static string Log(Action action)
     {

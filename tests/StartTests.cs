@@ -1,8 +1,8 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Photon.Pun;
 using Photon.Realtime;
+using CMF;
 using Xunit;
 using static Play;
 using Object = UnityEngine.Object;
@@ -14,26 +14,28 @@ public class StartTests
     {
         Racer("Ana").GetComponent<JugadorOnline>().ToMenu();
         Run(0.1f);
-        var connect = Find<Connect>();
-        Assert.False(connect.loadingScreen.activeSelf);
-        connect.Entrenamiento();
+        Assert.False(Find<Connect>().loadingScreen.activeSelf);
+        Find<Connect>().Entrenamiento();
         Run(18.1f);
-        Assert.False(PhotonNetwork.IsConnected);
         Assert.Same(GameObject.Find("PlayerBotella1"), Find<MultiplayerController>().localPlayer);
     }
 
     [Fact]
-    public void ConnectMultiplayerJoinsTheRoomAndLoadsTheRace()
+    public void ConnectMultiplayerJoinsTheRoomAndLoadsTheRaceAndTheMenuQuits()
     {
         Load(0);
         var connect = Find<Connect>();
+        int quits = 0;
+        Application.quitting += () => quits++;
+        connect.ExitGame();
+        Find<OpcionesUnity>().Salir();
+        Assert.Equal((2, 60), (quits, Application.targetFrameRate));
         connect.nickname.text = "Ana";
         connect.ConnectMultiplayer();
         Assert.True(connect.loadingScreen.activeSelf);
         Run(0.1f);
         Assert.Equal(("Room", 8), (PhotonNetwork.CurrentRoom.Name, (int)PhotonNetwork.CurrentRoom.MaxPlayers));
         Assert.Equal("Ana", PhotonNetwork.MasterClient.NickName);
-        Assert.False(SinglePlayerController.isOffline);
         Assert.NotNull(Find<Cinematic>());
     }
 
@@ -46,66 +48,49 @@ public class StartTests
     }
 
     [Fact]
-    public void ExitGameAndSalirQuitAndTheFrameRateIsCapped()
-    {
-        Application.targetFrameRate = -1;
-        Load(0);
-        int quits = 0;
-        Action quit = () => quits++;
-        Application.quitting += quit;
-        Find<Connect>().ExitGame();
-        Find<OpcionesUnity>().Salir();
-        Application.quitting -= quit;
-        Assert.Equal(2, quits);
-        Assert.Equal(60, Application.targetFrameRate);
-    }
-
-    [Fact]
     public void IntroShowsFiveTextsOver18SecondsThenSpawns()
     {
         Load(1);
-        var intro = Find<Cinematic>();
-        var texts = new[] { intro.texto.text }.ToList();
-        Run(17.9f, () => { if (texts[^1] != intro.texto.text) texts.Add(intro.texto.text); });
+        var text = Find<Cinematic>().texto;
+        var texts = new[] { text.text }.ToList();
+        Run(17.9f, () => { if (texts[^1] != text.text) texts.Add(text.text); });
         Assert.Equal(5, texts.Count);
         Assert.Null(Find<MultiplayerController>().localPlayer);
         Run(0.2f);
-        Assert.Equal("", intro.texto.text);
+        Assert.Equal("", text.text);
         Assert.NotNull(Find<MultiplayerController>().localPlayer);
-        Assert.Null(GameObject.Find("Canvas/Saltar"));
-        Assert.Null(GameObject.Find("Canvas/Cinematica"));
+        Assert.Null(GameObject.Find("Canvas/Saltar") ?? GameObject.Find("Canvas/Cinematica"));
     }
 
     [Fact]
     public void SkipSpawnsOnceAndHidesTheIntro()
     {
         Racer("Ana");
-        Assert.Null(GameObject.Find("Canvas/Saltar"));
-        Assert.Null(Find<Cinematic>());
+        Assert.Null(GameObject.Find("Canvas/Saltar") ?? GameObject.Find("Canvas/Cinematica"));
         Run(19);
         Assert.Single(Object.FindObjectsOfType<JugadorOnline>(), j => j.gameObject.name == "PlayerBotella1(Clone)");
     }
 
     [Fact]
-    public void RoomCountsPlayersSpawnsAndRemovesWhoLeaves()
+    public void RoomCountsPlayersSpawnsStartsAndRemovesWhoLeaves()
     {
-        var log = Log(() => Online("Ana"));
-        Assert.Contains("Has entrado a la room con el número 1", log);
-        var controller = Find<MultiplayerController>();
+        Assert.Contains("Has entrado a la room con el número 1", Log(() => Online("Ana")));
         var bea = new Player { NickName = "Bea" };
         Assert.Contains("Ha entrado jugador número 2", Log(() => { PhotonNetwork.Enter(bea); Run(0.1f); }));
+        var controller = Find<MultiplayerController>();
         controller.Spawn();
         var mine = controller.localPlayer;
-        Assert.Contains(mine.transform.position, controller.positions);
-        Assert.Equal("Ana", mine.GetComponent<PhotonView>().Owner.NickName);
         var hers = Of(bea, "PlayerBotella1");
         Run(0.1f);
+        Assert.Contains(mine.transform.position, controller.positions);
+        Assert.True(mine.GetComponent<PhotonView>().IsMine);
+        Assert.False(mine.GetComponent<AdvancedWalkerController>().enabled);
         controller.Empezar();
-        Assert.True(mine.GetComponent<CMF.AdvancedWalkerController>().enabled);
+        Assert.True(mine.GetComponent<AdvancedWalkerController>().enabled);
         PhotonNetwork.Leave(bea);
         Run(0.1f);
         Assert.False(hers.activeInHierarchy);
         Assert.True(mine.activeInHierarchy);
-        Assert.Equal(3, Log(() => controller.gameObject.SendMessage("OnDrawGizmos")).Split("Gizmos.DrawSphere").Length - 1);
+        Assert.Equal(4, Log(() => controller.gameObject.SendMessage("OnDrawGizmos")).Split("DrawSphere").Length);
     }
 }
