@@ -148,6 +148,8 @@ public class GestionEmision : MonoBehaviour
 
     void Morir()
     {
+        // A dead bottle stops heating until it respawns, so it explodes only once.
+        enabled = false;
         Controlador.enabled = false;
         GetComponent<MeshRenderer>().enabled = false;
         etiqueta.enabled = false;
@@ -194,6 +196,7 @@ public class GestionEmision : MonoBehaviour
         MiPadre.transform.position = contro.positions[Random.Range(0, contro.positions.Length)];
 
         Controlador.enabled = true;
+        enabled = true;
 
         ResetMio();
     }
