@@ -9,7 +9,7 @@ using Photon.Pun;
 using Object = UnityEngine.Object;
 
 var shown = new Dictionary<TMP_Text, string>();
-Application.quitting += () => Say("Application.Quit: the player ends");
+Application.quitting += () => { Say("Application.Quit: the player ends"); Environment.Exit(0); };
 Scenes.Install();
 SceneManager.LoadScene(0);
 Run(0.1f);
