@@ -37,7 +37,7 @@ namespace UnityEngine
             var calls = network.ToArray();
             network.Clear();
             foreach (var call in calls) call();
-            var live = objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+            var live = Object.FindObjectsOfType<MonoBehaviour>();
             foreach (var b in live) if (b.gameObject.activeInHierarchy && awoken.Add(b)) b.Call("Awake");
             foreach (var b in live) if (b.isActiveAndEnabled && started.Add(b)) b.Call("Start");
             foreach (var m in new[] { "FixedUpdate", "Update" })
@@ -284,9 +284,8 @@ namespace UnityEngine
         public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
         {
             // Rodrigues' rotation about the axis normal to both directions.
-            var a = fromDirection.normalized;
-            var k = Vector3.Cross(a, toDirection.normalized);
-            float sin = k.magnitude, cos = Vector3.Dot(a, toDirection.normalized);
+            Vector3 a = fromDirection.normalized, b = toDirection.normalized, k = Vector3.Cross(a, b);
+            float sin = k.magnitude, cos = Vector3.Dot(a, b);
             k = sin > 1e-6f ? k / sin : Vector3.Cross(a, MathF.Abs(a.x) < 0.9f ? Vector3.right : Vector3.up).normalized;
             Vector3 Turn(Vector3 v) => v * cos + Vector3.Cross(k, v) * sin + k * (Vector3.Dot(k, v) * (1 - cos));
             return new() { x = Turn(Vector3.right), y = Turn(Vector3.up), z = Turn(Vector3.forward) };
