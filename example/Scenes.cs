@@ -101,6 +101,7 @@ public static class Scenes
         body.TempOK = 20;
         body.TempKO2 = 40;
         body.VelocidadSumarTemperatura = 5;
+        body.VelocidadSumarColor = body.VelocidadRestarColor = 1;
         body.PV = view;
         body.Controlador = walker;
         body.Explosion = (GameObject)Resources.Load("DustExplosion1");

@@ -162,8 +162,7 @@ public class GestionEmision : MonoBehaviour
         else
         {
             // Only the owner spawns the networked explosion, so clients don't each create one.
-            // Non-owners get no boom, so they never start BorrarExplosion and neither move nor
-            // reset this bottle.
+            // Non-owners get no boom, but still show and reset this bottle 2 seconds later.
             if (PV.IsMine)
             {
                 boom = PhotonNetwork.InstantiateSceneObject("DustExplosion1", transform.position, Quaternion.identity, 0);
@@ -171,9 +170,7 @@ public class GestionEmision : MonoBehaviour
             
         }
 
-        if (boom != null) {
-            StartCoroutine(BorrarExplosion(boom));
-        }
+        StartCoroutine(BorrarExplosion(boom));
         
     }
 
@@ -184,7 +181,7 @@ public class GestionEmision : MonoBehaviour
         {
             Destroy(algo);
         }
-        else
+        else if (algo != null)
         {
             PhotonNetwork.Destroy(algo);
         }
@@ -276,7 +273,8 @@ public class GestionEmision : MonoBehaviour
     }
     void OnTriggerExit(Collider other)
     {
-        RevisarTrigger(other);
+        Quemando(false);
+        Enfriando(false);
     }
     void OnTriggerEnter(Collider other)
     {
@@ -296,7 +294,7 @@ public class GestionEmision : MonoBehaviour
         {
             _myColor = Color.Lerp(primero, segundo, Mathf.Clamp01(i / Pasos));
             _elMaterial.SetColor("_EmissionColor", _myColor);
-            yield return new WaitForSeconds(esperaFun * Time.deltaTime);
+            yield return new WaitForSeconds(esperaFun);
 
             if (entrar_quemando != _quemando)
             {

@@ -13,14 +13,14 @@ public class ImpulsarJugador : MonoBehaviour
     }
 
     /// <summary>
-    /// Pushes a colliding player away from the contact point, with strength equal to this body's
+    /// Pushes a colliding player away from this body, with strength equal to this body's
     /// speed times FactorFuerza. The player must have an AdvancedWalkerController.
     /// </summary>
     private void OnCollisionEnter(Collision collision)
     {
         if (collision.gameObject.CompareTag("Player"))
         {
-            Vector3 direction = this.transform.position - collision.contacts[0].point;
+            Vector3 direction = collision.contacts[0].point - this.transform.position;
             float fuerza = _rb.velocity.magnitude * FactorFuerza;
 
             collision.gameObject.GetComponent<AdvancedWalkerController>().AddMomentum(direction.normalized * Time.deltaTime * fuerza);

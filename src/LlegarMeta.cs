@@ -11,7 +11,7 @@ public class LlegarMeta : MonoBehaviour
     {
         if(other.gameObject.CompareTag("Player"))
         {
-            if (PhotonNetwork.IsConnected)
+            if (PhotonNetwork.IsMasterClient)
             {
                 PhotonView PV = other.GetComponent<PhotonView>();
                 ganadores.Add(PV.Owner.NickName);

@@ -35,7 +35,7 @@ public class PauseMenu : MonoBehaviour
         if (!paused)
         {
             // Hiding waits half a second so the close animation has time to play before the menu
-            // object is disabled.
+            // object is disabled, unless it was reopened meanwhile.
             StartCoroutine(waitForActive());
         }
     }
@@ -43,7 +43,7 @@ public class PauseMenu : MonoBehaviour
     public IEnumerator waitForActive()
     {
         yield return new WaitForSeconds(0.5f);
-        pauseMenu.gameObject.SetActive(false);
+        pauseMenu.gameObject.SetActive(paused);
     }
 
     public void Exit()

@@ -46,7 +46,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void FridgeNumbersArrivalsOnlineOnly()
+    public void FridgeNumbersArrivalsOnTheMasterClientOnly()
     {
         var (mine, hers) = AnaAndBea();
         var fridge = Find<LlegarMeta>();
@@ -55,7 +55,7 @@ public class RaceTests
         Assert.Equal(new[] { "Ana", "Bea" }, fridge.ganadores);
         Assert.True(YouWin.enabled);
         Assert.Equal("¡Has ganado!", YouWin.text);
-        Load(1);
+        JoinAfter(Bea);
         Find<LlegarMeta>().gameObject.SendMessage("OnTriggerEnter", Get<Collider>("PlayerBotella1"));
         Assert.Empty(Find<LlegarMeta>().ganadores);
     }
@@ -91,8 +91,13 @@ public class RaceTests
         var bottle = body.MiPadre;
         var material = body.GetComponent<MeshRenderer>().material;
         var sand = Get<Collider>("Arena");
-        Run(0.3f, () => body.gameObject.SendMessage("OnTriggerStay", sand));
+        Run(0.5f, () => body.gameObject.SendMessage("OnTriggerStay", sand));
+        Assert.NotEqual(body.Fin, material.GetColor("_EmissionColor"));
+        Run(1, () => body.gameObject.SendMessage("OnTriggerStay", sand));
         Assert.Equal(body.Fin, material.GetColor("_EmissionColor"));
+        body.gameObject.SendMessage("OnTriggerExit", sand);
+        Run(1.3f);
+        Assert.Equal(body.Inicio, material.GetColor("_EmissionColor"));
         bottle.transform.position = new Vector3(9, 0, 9);
         for (int i = 0; i < 300 && body.etiqueta.enabled; i++)
         {
@@ -110,6 +115,9 @@ public class RaceTests
         Run(1.1f);
         Assert.Equal(body.Inicio, material.GetColor("_EmissionColor"));
         Assert.InRange(Get<Slider>("Canvas/Termometro/BarraTermometro").value, 20, 21);
+        var hers = AnaAndBea().hers.GetComponentInChildren<GestionEmision>();
+        Run(7, () => hers.gameObject.SendMessage("OnTriggerStay", sand));
+        Assert.True(hers.etiqueta.enabled);
     }
 
     [Fact]
@@ -145,7 +153,7 @@ public class RaceTests
         ball.SendMessage("OnCollisionEnter", new Collision(GameObject.Find("Nevera")));
         Assert.Equal(default, walker.momentum);
         ball.SendMessage("OnCollisionEnter", new Collision(walker.gameObject, ball.transform.position - Vector3.right));
-        Assert.True(Near(Vector3.right * (0.02f * 20 * 2), walker.momentum));
+        Assert.True(Near(Vector3.right * -(0.02f * 20 * 2), walker.momentum));
     }
 
     [Fact]
