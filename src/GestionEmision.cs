@@ -16,9 +16,9 @@ public class GestionEmision : MonoBehaviour
 {
     public LayerMask Quema;
     public LayerMask Enfria;
-    [ColorUsageAttribute(true, true)]
+    [ColorUsage(true, true)]
     public Color Inicio;
-    [ColorUsageAttribute(true, true)]
+    [ColorUsage(true, true)]
     public Color Fin;
 
     public float TempOK;
@@ -37,7 +37,7 @@ public class GestionEmision : MonoBehaviour
     bool _quemando;
     bool _quemadoAjustado;
 
-    float _Velocidad2;
+    float _velocidadReposo;
     float _tpintar;
     bool _curando;
 
@@ -64,13 +64,13 @@ public class GestionEmision : MonoBehaviour
         _temp = TempOK;
         // Idle heating outside any zone runs at a tenth of the hot-zone rate, e.g. 2 per second
         // becomes 0.2.
-        _Velocidad2 = VelocidadSumarTemperatura / 10f;
+        _velocidadReposo = VelocidadSumarTemperatura / 10f;
 
         
         Material mat = Resources.Load("transp1") as Material;
         // Each bottle gets its own copy, so changing its emission colour does not tint every
         // bottle sharing the loaded material.
-        _elMaterial = Instantiate(mat) as Material;
+        _elMaterial = Instantiate(mat);
 
         gameObject.GetComponent<MeshRenderer>().material = _elMaterial;
         _myColor = Color.Lerp(Inicio, Fin, 0);
@@ -122,7 +122,7 @@ public class GestionEmision : MonoBehaviour
                 SumarTemperatura(-VelocidadSumarTemperatura * 2);
             } else
             {
-                SumarTemperatura(_Velocidad2);
+                SumarTemperatura(_velocidadReposo);
             }
         }
         
@@ -174,16 +174,16 @@ public class GestionEmision : MonoBehaviour
         
     }
 
-    IEnumerator BorrarExplosion(GameObject algo)
+    IEnumerator BorrarExplosion(GameObject boom)
     {
         yield return new WaitForSeconds(2);
         if (!PhotonNetwork.IsConnected)
         {
-            Destroy(algo);
+            Destroy(boom);
         }
-        else if (algo != null)
+        else if (boom != null)
         {
-            PhotonNetwork.Destroy(algo);
+            PhotonNetwork.Destroy(boom);
         }
         
         MultiplayerController contro = GameObject.Find("MultiplayerController").GetComponent<MultiplayerController>();
@@ -218,9 +218,7 @@ public class GestionEmision : MonoBehaviour
             termometro.value = _temp;
 
             // Rounds to one decimal, e.g. 37.46 shows as 37.5º.
-            float tempPint = Mathf.Round(_temp * 10) / 10;
-
-            temperatura.text = tempPint + "º";
+            temperatura.text = Mathf.Round(_temp * 10) / 10 + "º";
         }
     }
 
@@ -260,11 +258,11 @@ public class GestionEmision : MonoBehaviour
         }
     }
 
-    bool CheckLayer(LayerMask capa, int capa2)
+    bool CheckLayer(LayerMask mascara, int capa)
     {
         // True when the bit for the object's layer is set in the mask, e.g. layer 8 tests bit
         // value 256.
-        return ((capa.value & (1 << capa2)) > 0);
+        return ((mascara.value & (1 << capa)) > 0);
     }
 
     void OnTriggerStay(Collider other)
