@@ -35,7 +35,7 @@ public class DispararPelotas : MonoBehaviour
     void Disparar()
     {
         int Elegido = Random.Range(0, Objetivos.Length);
-        GameObject Dardo = null;
+        GameObject Dardo;
         if (!PhotonNetwork.IsConnected)
         {
             Dardo = Instantiate(ObjetoLocal, transform.position, Quaternion.identity);   
@@ -51,23 +51,23 @@ public class DispararPelotas : MonoBehaviour
         }
         
 
-        Vector3 pos = Objetivos[Elegido].position - transform.position;
+        Vector3 direccion = Objetivos[Elegido].position - transform.position;
 
-        Dardo.GetComponent<Rigidbody>().AddForce(pos.normalized * Fuerza, ForceMode.Impulse);
+        Dardo.GetComponent<Rigidbody>().AddForce(direccion.normalized * Fuerza, ForceMode.Impulse);
 
         StartCoroutine(BorrarDisparo(Dardo));
     }
 
-    IEnumerator BorrarDisparo(GameObject algo)
+    IEnumerator BorrarDisparo(GameObject dardo)
     {
         yield return new WaitForSeconds(Vida);
         if (!PhotonNetwork.IsConnected)
         {
-            Destroy(algo);
+            Destroy(dardo);
         }
         else
         {
-            PhotonNetwork.Destroy(algo);
+            PhotonNetwork.Destroy(dardo);
         }
     }
 }

@@ -5,7 +5,7 @@ public class MovimientoOlas : MonoBehaviour
     public float scale = 0.5f;
     public float speed = 0.5f;
 
-    private float sin = 0;
+    private float phase = 0;
     private Vector3 startPos;
 
     void Start()
@@ -15,12 +15,10 @@ public class MovimientoOlas : MonoBehaviour
 
     void FixedUpdate()
     {
-        float posi = Mathf.Sin(sin) * scale;
-
-        transform.position = startPos + new Vector3(0f, posi, 0f);
+        transform.position = startPos + new Vector3(0f, Mathf.Sin(phase) * scale, 0f);
 
         // The phase advances per physics step, not per second, so the bob rate depends on the
         // fixed timestep.
-        sin += speed;
+        phase += speed;
     }
 }
